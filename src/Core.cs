@@ -1,0 +1,13 @@
+using Fendanor.Framework.StateMachine;
+using Fendanor.Massive.Core;
+using UnityEngine;
+
+/// <summary>
+/// Scene-wide holder for the sound manager and GUI camera, fetched through the Singleton base.
+/// </summary>
+public class core : Singleton<core> {
+
+    public ManagerSound managerSound;
+    public Camera guiCamera;
+
+}
