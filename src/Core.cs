@@ -1,5 +1,3 @@
-using Fendanor.Framework.StateMachine;
-using Fendanor.Massive.Core;
 using UnityEngine;
 
 /// <summary>

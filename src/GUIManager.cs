@@ -272,6 +272,14 @@ public class GUIManager : MonoBehaviour {
     }
 
     /// <summary>
+    /// Убирает всплывающий текст с экрана
+    /// </summary>
+    public void NotionOff()
+    {
+        EndTextPopupCustomTime();
+    }
+
+    /// <summary>
     /// Создание и анимация всплывающего текста для вкладки "Игровая"
     /// </summary>
     /// <param name="statePopup">Состояние всплывающего текста</param>

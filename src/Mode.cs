@@ -1,0 +1,3 @@
+public enum Mode {
+    None, Menu, Game, Pause, Die, DieRevertLifeStart, DieRevertLifeStart_stepfinal, ADS
+}

@@ -1,0 +1,4 @@
+public enum MoveCamera {
+    Game, GameInstant, MainMenu, MainMenuInstant, StartMenu, StartMenuInstant, StartPlayerMove,
+    StopPlayerMove, Pause, Continue
+}

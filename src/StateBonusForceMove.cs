@@ -1,0 +1,3 @@
+public enum StateBonusForceMove {
+    None, Start, Continue, Stop
+}

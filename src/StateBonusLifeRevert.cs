@@ -1,0 +1,3 @@
+public enum StateBonusLifeRevert {
+    None, IN_UP, FLY_UP, OUT_UP, IN_DOWN
+}

@@ -1,0 +1,3 @@
+public enum StateBonusTimeSlow {
+    None, IN, PROCESS, OUT, Complete2
+}

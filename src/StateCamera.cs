@@ -1,0 +1,3 @@
+public enum StateCamera {
+    None, Default, Free, MainMenu, StartMenu
+}

@@ -1,0 +1,3 @@
+public enum StatePlayer {
+    Control, StartInstant, Dead, Pause, Continue, DieRevertLifeBonus
+}

@@ -1,0 +1,4 @@
+public enum TypeLabel {
+    None, Cash, ScoreRecord, ScoreCurrent, BonusSlowTime, BonusRevertLife, BonusForceMove,
+    TutorialCounterLabel, NameCurrentSkin
+}
