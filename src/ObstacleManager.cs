@@ -9,7 +9,7 @@ public class ObstacleManager : MonoBehaviour {
     private const float TOP = 40f;
     private const float BOTTOM = -100f;
     // The first gap of a run reaches this far down, so the player starts in free space.
-    private const float START_GAP_BOTTOM = -30f;
+    private const float START_GAP_BOTTOM = -60f;
     private const float GAP_MIN = 25f;
     private const float GAP_MAX = 40f;
     // Coins and circles stay this far inside the pipe's walls (x and z within -5..5).
