@@ -14,6 +14,8 @@ public class ObstacleManager : MonoBehaviour {
     private const float GAP_MAX = 40f;
     // Coins and circles stay this far inside the pipe's walls (x and z within -5..5).
     private const float PICKUP_AREA = 3.5f;
+    // Coin patterns reach this far below their origin; they sit in the lower half of a gap.
+    private const float COIN_PATTERN_LENGTH = 10f;
     //Дистанция смены сложности
     private const float DISTANCE_MIDLE = 300f;
     private const float DISTANCE_HARD = 600f;
@@ -92,7 +94,7 @@ public class ObstacleManager : MonoBehaviour {
         } else {
             pickup = Singleton<ItemManager>.Instance.GetBonus();
             pickup.transform.SetParent(gap.transform, false);
-            pickup.transform.localPosition = new Vector3(Random.Range(-PICKUP_AREA, PICKUP_AREA), -Random.Range(2f, height / 2), Random.Range(-PICKUP_AREA, PICKUP_AREA));
+            pickup.transform.localPosition = new Vector3(Random.Range(-PICKUP_AREA, PICKUP_AREA), -Random.Range(height / 2, height - COIN_PATTERN_LENGTH), Random.Range(-PICKUP_AREA, PICKUP_AREA));
         }
         return gap;
     }

@@ -111,12 +111,13 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
                     Dictionary<string, object> dicPurchaseInfo = MiniJson.JsonDecode(json) as Dictionary<string, object>;
                     int tempPurchaseState = -1;
-                    int.TryParse((string)dicPurchaseInfo[purchaseState]
+                    int.TryParse(dicPurchaseInfo[purchaseState].ToString()
                     , NumberStyles.Any
                     , new CultureInfo("en-US"), out tempPurchaseState);
 
                     if(tempPurchaseState == 0)
                     {
+                        if (eventBuyADSSkip != null) eventBuyADSSkip();
                     }
                 }
             }
@@ -171,6 +172,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
         m_StoreController = controller;
         m_StoreExtensionProvider = extensions;
+        CheckADSSkip();
     }
 
 

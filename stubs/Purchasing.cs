@@ -83,6 +83,12 @@ namespace UnityEngine.Purchasing
         public static bool ApprovePurchases;
         static readonly Dictionary<string, string> ownedReceipts = new Dictionary<string, string>();
 
+        internal static void Reset()
+        {
+            ApprovePurchases = false;
+            ownedReceipts.Clear();
+        }
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new Store { listener = listener };

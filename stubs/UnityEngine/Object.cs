@@ -193,7 +193,7 @@ namespace UnityEngine
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         internal static bool buildingAsset, suspendAwake;
         static bool focusSent;
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 
         public static int FrameCount { get; private set; }
 
@@ -217,10 +217,11 @@ namespace UnityEngine
                 focusSent = true;
                 SendAll("OnApplicationFocus", true);
             }
-            foreach (var c in Live<MonoBehaviour>().Where(c => c.started).ToList())
+            var live = Live<MonoBehaviour>().Where(c => c.started).ToList();
+            foreach (var c in live)
                 if (!c.destroyed && c.enabled && c.gameObject.activeInHierarchy) Send(c, "Update");
             Physics.DetectTriggers();
-            foreach (var c in Live<MonoBehaviour>().Where(c => c.started).ToList())
+            foreach (var c in live)
                 if (!c.destroyed && c.enabled && c.gameObject.activeInHierarchy) Send(c, "OnGUI");
             FlushDestroy();
             FrameCount++;
@@ -236,7 +237,7 @@ namespace UnityEngine
         public static void SendPause(bool paused) { SendAll("OnApplicationPause", paused); }
         public static void SendQuit() { SendAll("OnApplicationQuit"); }
 
-        /// <summary>Clears the scene, the tweens, the triggers and the clock, with no messages.</summary>
+        /// <summary>Clears the scene, the tweens, the triggers, the clock and the store's account, with no messages.</summary>
         public static void Reset()
         {
             foreach (var o in objects) o.destroyed = true;
@@ -249,6 +250,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.KillAll();
             Physics.Clear();
             Time.Reset();
+            Purchasing.UnityPurchasing.Reset();
         }
 
         internal static IEnumerable<T> Live<T>() where T : Component
@@ -264,7 +266,7 @@ namespace UnityEngine
         internal static void Send(Component c, string message, params object[] args)
         {
             var type = c.GetType();
-            string key = type.FullName + "." + message;
+            var key = Tuple.Create(type, message);
             MethodInfo m;
             if (!methods.TryGetValue(key, out m))
             {
