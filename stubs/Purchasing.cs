@@ -83,7 +83,8 @@ namespace UnityEngine.Purchasing
         public static bool ApprovePurchases;
         static readonly Dictionary<string, string> ownedReceipts = new Dictionary<string, string>();
 
-        internal static void Reset()
+        /// <summary>A new store account: nothing owned, purchases unpaid.</summary>
+        public static void Reset()
         {
             ApprovePurchases = false;
             ownedReceipts.Clear();

@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(saveDir);
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Social.localUser.authenticated = false;
-        UnityPurchasing.ApprovePurchases = false;
+        UnityPurchasing.Reset();
         typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         AppMetrica.Instance.reported.Clear();
         UnityEngine.Random.InitState(7);
