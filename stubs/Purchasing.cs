@@ -68,7 +68,6 @@ namespace UnityEngine.Purchasing
     public class ProductCollection
     {
         internal readonly List<Product> list = new List<Product>();
-        public Product[] all { get { return list.ToArray(); } }
         public Product WithID(string id) { return list.FirstOrDefault(p => p.definition.id == id); }
     }
 

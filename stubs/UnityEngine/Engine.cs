@@ -16,19 +16,17 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return 1f / 60f; } }
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
 
         internal static void Advance()
         {
             deltaTime = unscaledDeltaTime * timeScale;
             time += deltaTime;
-            unscaledTime += unscaledDeltaTime;
         }
 
         internal static void Reset()
         {
             timeScale = 1f;
-            time = unscaledTime = 0f;
+            time = 0f;
             deltaTime = unscaledDeltaTime;
         }
 
@@ -69,7 +67,6 @@ namespace UnityEngine
             set { reachability = value; }
         }
 
-        public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); }
     }
 
     public enum ScreenOrientation { Portrait, LandscapeLeft }
@@ -188,19 +185,15 @@ namespace UnityEngine
     public class RenderTexture : Object
     {
         public static RenderTexture active;
-        public int width, height, depth;
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
-        public Vector2 pivot;
-        public float pixelsPerUnit;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            return new Sprite { rect = rect, name = texture.name };
         }
     }
 
@@ -226,8 +219,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
         public void Rebind() { parameters.Clear(); }
     }
 
@@ -278,10 +269,7 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; time = 0f; }
     }
 
-    public class Rigidbody : Component
-    {
-        public bool isKinematic, useGravity;
-    }
+    public class Rigidbody : Component { }
 
     public class Collider : Component
     {

@@ -31,7 +31,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o is Object ? this == (Object)o : ReferenceEquals(o, null) && destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj)
@@ -97,7 +96,6 @@ namespace UnityEngine
                 if (awoken && go.activeInHierarchy) StandIn.NotifyEnabled(this, value);
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
         internal override bool IsEnabled { get { return _enabled; } }
     }
 
@@ -110,7 +108,6 @@ namespace UnityEngine
         bool _activeSelf = true;
         public Transform transform { get; private set; }
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -195,8 +192,6 @@ namespace UnityEngine
         static bool focusSent;
         static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 
-        public static int FrameCount { get; private set; }
-
         internal static void Register(GameObject go, Component c)
         {
             if (go != null) objects.Add(go);
@@ -224,7 +219,6 @@ namespace UnityEngine
             foreach (var c in live)
                 if (!c.destroyed && c.enabled && c.gameObject.activeInHierarchy) Send(c, "OnGUI");
             FlushDestroy();
-            FrameCount++;
         }
 
         /// <summary>Runs frames until the given seconds of unscaled time have passed.</summary>
@@ -246,7 +240,6 @@ namespace UnityEngine
             components.Clear();
             pendingDestroy.Clear();
             focusSent = false;
-            FrameCount = 0;
             DG.Tweening.DOTween.KillAll();
             Physics.Clear();
             Time.Reset();

@@ -88,8 +88,8 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public bool used { get; private set; }
-        public void Use() { used = true; }
+        /// <summary>Marks the event as handled; nothing else reads it here.</summary>
+        public void Use() { }
     }
 
     public class PointerEventData : BaseEventData
