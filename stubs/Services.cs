@@ -28,6 +28,7 @@ namespace AppodealAds.Unity.Api
         static IInterstitialAdListener interstitialListener;
         static IRewardedVideoAdListener rewardedListener;
 
+        internal static void Reset() { initialized = 0; }
         public static void initialize(string appKey, int adTypes) { initialized |= adTypes; }
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) { interstitialListener = listener; }
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener) { rewardedListener = listener; }

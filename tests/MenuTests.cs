@@ -121,6 +121,7 @@ public class MenuTests : GameTest
     public void ConnectionCheckEverySecondTurnsTheRewardButtonsOffAndOn()
     {
         Boot();
+        Wait(0.6f);
         var cover = Gui<GameObject>("greyRewardButtonCashWindow");
         Assert.False(cover.activeSelf);
         Application.internetReachability = NetworkReachability.NotReachable;

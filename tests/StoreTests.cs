@@ -12,6 +12,8 @@ public class StoreTests : GameTest
         Save.isTutorialSkip = true;
         Tap(TypeItem.Play_Left);
         Tap(TypeItem.Cash);
+        // The first check for a loaded video comes after half a second.
+        Wait(0.6f);
     }
 
     [Fact]

@@ -231,7 +231,7 @@ namespace UnityEngine
         public static void SendPause(bool paused) { SendAll("OnApplicationPause", paused); }
         public static void SendQuit() { SendAll("OnApplicationQuit"); }
 
-        /// <summary>Clears the scene, the tweens, the triggers and the clock, with no messages.</summary>
+        /// <summary>Clears the scene, the tweens, the triggers, the clock and the ads SDK, with no messages.</summary>
         public static void Reset()
         {
             foreach (var o in objects) o.destroyed = true;
@@ -243,6 +243,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.KillAll();
             Physics.Clear();
             Time.Reset();
+            AppodealAds.Unity.Api.Appodeal.Reset();
         }
 
         internal static IEnumerable<T> Live<T>() where T : Component
