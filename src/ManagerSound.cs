@@ -17,7 +17,6 @@ public class ManagerSound : MonoBehaviour {
     private float windMix;
 
     public bool IsPlayMusic {
-        get { return music.isPlaying; }
         set {
             if (value && !music.isPlaying) music.Play();
             else if (!value) music.Stop();
@@ -41,7 +40,6 @@ public class ManagerSound : MonoBehaviour {
 
     // A negative pitch plays the music backwards, as in the life revert.
     public float PitchMusic {
-        get { return music.pitch; }
         set { music.pitch = value; }
     }
 
@@ -54,7 +52,6 @@ public class ManagerSound : MonoBehaviour {
     }
 
     public bool IsPlaySoundWindFlapping {
-        get { return windFlapping.isPlaying; }
         set {
             if (value && !windFlapping.isPlaying) windFlapping.Play();
             else if (!value) windFlapping.Stop();

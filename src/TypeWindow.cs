@@ -1,3 +1,3 @@
 public enum TypeWindow {
-    Window, Popup
+    Window
 }
