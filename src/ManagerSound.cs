@@ -24,12 +24,10 @@ public class ManagerSound : MonoBehaviour {
     }
 
     public float VolumeMusic {
-        get { return music.volume; }
         set { music.volume = value; }
     }
 
     public float VolumeSound {
-        get { return volumeSound; }
         set {
             volumeSound = value;
             takeCash.volume = value;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Fills the pipe below the player with obstacles and the gaps between them, coins or tutorial
+/// Fills the pipe below the player with obstacles and the gaps between them, a run's coins or tutorial
 /// circles in the gaps, and moves them up with the level. Each item stands below its origin.
 /// </summary>
 public class ObstacleManager : MonoBehaviour {
@@ -91,7 +91,7 @@ public class ObstacleManager : MonoBehaviour {
             pickup = Singleton<ItemManager>.Instance.GetTutorialCircle();
             pickup.transform.SetParent(gap.transform, false);
             pickup.transform.localPosition = new Vector3(0, -height / 2, 0);
-        } else {
+        } else if (flagIsObstacleInLevel) {
             pickup = Singleton<ItemManager>.Instance.GetBonus();
             pickup.transform.SetParent(gap.transform, false);
             pickup.transform.localPosition = new Vector3(Random.Range(-PICKUP_AREA, PICKUP_AREA), -Random.Range(height / 2, height - COIN_PATTERN_LENGTH), Random.Range(-PICKUP_AREA, PICKUP_AREA));

@@ -80,7 +80,7 @@ namespace DG.Tweening
             foreach (var item in items.ToList())
             {
                 if (killed) return;
-                if (time >= item.Key) item.Value.Goto(time - item.Key);
+                if (time >= item.Key) item.Value.Goto(time >= duration ? item.Value.Span : time - item.Key);
             }
             while (!killed && fired < callbacks.Count && time >= callbacks[fired].Key) callbacks[fired++].Value();
         }
@@ -135,7 +135,7 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null) t.delay = delay; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.Kill(); }
+        public static void Kill(this Tween t) { if (t != null) t.Kill(); }
 
         public static Sequence Append(this Sequence s, Tween t) { s.Add(s.duration, t); return s; }
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.Add(atPosition, t); return s; }

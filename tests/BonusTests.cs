@@ -28,6 +28,16 @@ public class BonusTests : GameTest
         WaitFor(() => scene.gameManager.stateDoBonusTimeSlow == StateBonusTimeSlow.None, 16);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0f, Gui<Image>("imageFillIconTimeSlow").fillAmount);
+
+        // The unsteered run has crashed meanwhile. With no charge left the button blinks red, and
+        // the blink ends hidden.
+        Tap(TypeItem.Replay);
+        Save.countBonusTimeSlowNew = 0;
+        scene.Execute("hold slow");
+        Wait(0.1f);
+        Assert.Contains("imageREDBackIndicationSlowTime", Screen());
+        Wait(0.5f);
+        Assert.DoesNotContain("imageREDBackIndicationSlowTime", Screen());
     }
 
     [Fact]

@@ -27,7 +27,14 @@ public class CrashTests : GameTest
         Assert.Equal(StateGame.GameNewInstance, State);
         Crash();
         Assert.Contains(AppMetrica.Instance.reported, e => e.StartsWith("Dead, obstacle: casual_"));
+        // The obstacle that was hit is gone before the next run's first frame.
+        Tap(TypeItem.Replay);
+        Wait(2);
+        Assert.Equal(StateGame.GameNewInstance, State);
+        Assert.InRange(scene.level.sum_distance, 25, 35);
+        Crash();
         Tap(TypeItem.Menu);
+        Wait(1);
         Assert.Equal(StateGame.StartMenuInstance, State);
     }
 
@@ -67,7 +74,7 @@ public class CrashTests : GameTest
         {
             var s = scene.gameManager.stateDoBonusLifeRevert;
             if (states.LastOrDefault() != s) states.Add(s);
-            lowest = Mathf.Min(lowest, scene.level.sum_distance);
+            lowest = System.Math.Min(lowest, scene.level.sum_distance);
             return State == StateGame.GameContinue;
         }, 10);
         Assert.Equal("IN_UP FLY_UP OUT_UP IN_DOWN None", string.Join(" ", states));

@@ -5,6 +5,8 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
+    float Volume(string source) { return Scene.Get<AudioSource>(scene.managerSound, source).volume; }
+
     [Fact]
     public void PauseStopsTheRunResumeGoesOnAndMenuLeadsToTheStartWindow()
     {
@@ -72,16 +74,16 @@ public class MenuTests : GameTest
         Assert.Contains("sliderMusic/value: 50%", screen);
         Assert.Contains("sliderSoundEffects/value: 25%", screen);
         Assert.Contains("sliderQuality/value: High", screen);
-        Assert.Equal(0.5f, scene.managerSound.VolumeMusic);
-        Assert.Equal(0.256f, scene.managerSound.VolumeSound);
+        Assert.Equal(0.5f, Volume("music"));
+        Assert.Equal(0.256f, Volume("takeCash"));
         Assert.Equal(2, QualitySettings.GetQualityLevel());
         Tap(TypeItem.Back);
         Assert.Contains("buttons: Play_Left", Screen());
 
         QualitySettings.SetQualityLevel(0);
         Restart();
-        Assert.Equal(0.5f, scene.managerSound.VolumeMusic);
-        Assert.Equal(0.256f, scene.managerSound.VolumeSound);
+        Assert.Equal(0.5f, Volume("music"));
+        Assert.Equal(0.256f, Volume("takeCash"));
         Assert.Equal(2, QualitySettings.GetQualityLevel());
     }
 

@@ -72,11 +72,18 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void CoinsAddToCashThroughTheFlyingCounter()
+    public void CoinsComeOnlyInARunAndAddToCashThroughTheFlyingCounter()
     {
-        StartRun();
-        // The next coin pattern is put on the player's path.
-        var coin = Object.FindObjectsOfType<SphereCollider>().Where(c => c.tag == "cash").OrderBy(c => c.transform.position.y).First();
+        Boot();
+        Save.isTutorialSkip = true;
+        Wait(20);
+        Tap(TypeItem.Play_Left);
+        Wait(20);
+        Assert.Equal(0, Save.countCash);
+        Tap(TypeItem.Start);
+        StandIn.Frame();
+        // The nearest coin pattern is put on the player's path.
+        var coin = Object.FindObjectsOfType<SphereCollider>().Where(c => c.tag == "cash").OrderByDescending(c => c.transform.position.y).First();
         var pattern = coin.transform.parent.parent;
         pattern.position = new Vector3(pattern.position.x - coin.transform.position.x, -3, pattern.position.z - coin.transform.position.z);
         WaitFor(() => Screen().Contains("nodeTakeMoney/TextPopupMineCraft(Clone): +"), 2);

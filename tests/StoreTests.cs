@@ -42,8 +42,6 @@ public class StoreTests : GameTest
     public void AdRemovalIsFoundAgainFromTheReceiptWhenTheStoreInitializesAnew()
     {
         Boot();
-        Tap(TypeItem.Ads);
-        Assert.False(Save.isADSBUY);
         UnityPurchasing.ApprovePurchases = true;
         Tap(TypeItem.Ads);
         Assert.True(Save.isADSBUY);

@@ -181,7 +181,8 @@ namespace UnityEngine
 
     /// <summary>
     /// The host's side of the engine: runs frames, sends the application messages and clears the
-    /// scene. A frame: tweens, pending Start, Update, trigger detection, OnGUI, then destroys.
+    /// scene. A frame: destroys asked for between frames, tweens, pending Start, Update, trigger
+    /// detection, OnGUI, then destroys.
     /// </summary>
     public static class StandIn
     {
@@ -200,6 +201,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            FlushDestroy();
             Time.Advance();
             DG.Tweening.DOTween.Update(Time.deltaTime);
             foreach (var c in Live<MonoBehaviour>().Where(c => !c.started && c.enabled).ToList())
@@ -227,8 +229,6 @@ namespace UnityEngine
             for (int i = 0, n = Mathf.RoundToInt(seconds / Time.unscaledDeltaTime); i < n; i++) Frame();
         }
 
-        public static void SendFocus(bool hasFocus) { SendAll("OnApplicationFocus", hasFocus); }
-        public static void SendPause(bool paused) { SendAll("OnApplicationPause", paused); }
         public static void SendQuit() { SendAll("OnApplicationQuit"); }
 
         /// <summary>Clears the scene, the tweens, the triggers, the clock and the ads SDK, with no messages.</summary>
