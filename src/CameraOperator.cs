@@ -157,6 +157,8 @@ public class CameraOperator : MonoBehaviour {
 
     public void UpdateCustom(LookPad inputLookPad)
     {
+        if (isPauseCamera)
+            return;
         // Free mode adds no new look input, but the position and the angles below are still
         // applied.
         if (stateCamera == StateCamera.Free)
@@ -193,7 +195,7 @@ public class CameraOperator : MonoBehaviour {
             stateCamera = StateCamera.None;
         }
 
-        // Pause only sets a flag; this method moves and rotates the rig whether or not it is set.
+        // While paused the rig is not moved or rotated (see the return at the top).
         cameraOperator.localPosition = playerTransform.localPosition;
         cameraOperator.eulerAngles = new Vector3(rotationX, rotationY, 0);
     }

@@ -543,9 +543,7 @@ public class GUIManager : MonoBehaviour {
             {
                 isZeroCountBonusTimeSlow = value;
 
-                // A change to the TimeSlow count refreshes the LifeRevert indication, not the
-                // TimeSlow one.
-                UpdateEnableGUIRewardButtonBonusLifeRevert();
+                UpdateEnableGUIRewardButtonBonusTimeSlow();
             }
         }
     }
@@ -1114,8 +1112,9 @@ public class GUIManager : MonoBehaviour {
         IsWndBuyBonusTimeSlow = stateWindow == StateWindow.BuyTimeBonus;
         IsWndBuyBonusForceMove = stateWindow == StateWindow.BuyForceMoveBonus;
         // The buy windows and the need-cash window all share the one ask popup. Switching straight
-        // from one to another can close it: the new one opens it, then the old one closes it.
+        // from one to another can close it after the new one opened it, so it is shown again here.
         IsWndNeedCash = stateWindow == StateWindow.WndNeedCash;
+        IsWndAsk = IsWndBuySkinPlayer || IsWndBuyBonusRevertLife || IsWndBuyBonusTimeSlow || IsWndBuyBonusForceMove || IsWndNeedCash;
 
         if (stateWindow == StateWindow.GameWindow)
         {
@@ -1418,8 +1417,8 @@ public class GUIManager : MonoBehaviour {
         {
             if (_isWndStoreCash != value)
             {
-                // BackGround_GreyHard is also driven by IsWndDead; when one window turns off it
-                // hides the background, even if the other still uses it.
+                // BackGround_GreyHard is also driven by IsWndDead, which is set after this in
+                // LoadWindow and keeps it on while this window is open.
                 BackGround_GreyHard.SetActive(value);
 
                 _isWndStoreCash = value;
@@ -1446,7 +1445,7 @@ public class GUIManager : MonoBehaviour {
                 WndDead_cg.blocksRaycasts = value;
 
 
-                BackGround_GreyHard.SetActive(value);
+                BackGround_GreyHard.SetActive(value || _isWndStoreCash);
             }
         }
     }

@@ -746,7 +746,6 @@ public class GameManager : MonoBehaviour {
         stateDoBonusLifeRevert = StateBonusLifeRevert.None;
         
 		isDoBonusLifeRevert = false;
-		isThisGameRecord = false;
 
 		level.speed = 0f;
 		velocityBonusRevertLife = 0f;
@@ -888,7 +887,6 @@ public class GameManager : MonoBehaviour {
         SpeedNormBonusLifeRevert = velocityBonusRevertLife;
         
         isDoBonusLifeRevert = false;
-        isThisGameRecord = false;
         level.speed = TIME_BONUS_SLOW_TIME;
     }
 
@@ -1313,6 +1311,7 @@ public class GameManager : MonoBehaviour {
 
 			case StateGame.Pause:
 				inputControl.Reset ();
+				PLAYER (StatePlayer.Pause);
                 GUI (StateWindow.PauseWindow);
 				MODE (Mode.Pause);
 				CAMERA(MoveCamera.Pause);
@@ -1475,8 +1474,7 @@ public class GameManager : MonoBehaviour {
         {
             if (isZeroCountBonusTimeSlow != value)
             {
-                // This forwards to the GUI's revert-life flag, not a time-slow one.
-                gui.IsZeroCountBonusRevertLife = value;
+                gui.IsZeroCountBonusTimeSlow = value;
                 isZeroCountBonusTimeSlow = value;
             }
         }
@@ -1927,6 +1925,7 @@ public class GameManager : MonoBehaviour {
 			break;
 
 			case TypeItem.Play_Right:
+				PLAYER (StatePlayer.Continue);
 				STATE (lastSTATE);
 			break;
 

@@ -86,8 +86,8 @@ public class PlayerController : MonoBehaviour
     }
     private StatePlayer lastStatePlayer;
     /// <summary>
-    /// Continue restores the state last recorded here and returns early, so lastStatePlayer is not
-    /// overwritten by it.
+    /// Pause and Continue return early, so lastStatePlayer keeps the state from before the pause and
+    /// Continue restores it.
     /// </summary>
     public void SwitchPlayer(StatePlayer _statePlayer)
     {
@@ -126,7 +126,8 @@ public class PlayerController : MonoBehaviour
             case StatePlayer.Pause:
 
                 IsPause = true;
-                goto default;
+                statePlayer = curState;
+                return;
             case StatePlayer.Control:
 
                 IsPause = false;

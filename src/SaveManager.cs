@@ -319,6 +319,9 @@ public class SaveManager : Singleton<SaveManager>, IGameSave
         }
         catch (System.Runtime.Serialization.SerializationException exception)
         {
+            // The unreadable file is kept beside the save, so the next save does not lose it.
+            stream.Close();
+            File.Copy(GetFullPath(filename), GetFullPath(filename) + ".bad", true);
             Debug.Log("BinaryDeserialize failed: " + exception.Message);
         }
         finally

@@ -77,6 +77,7 @@ public class WndSettings : MonoBehaviour
 		}
 		sliderQuality.SetTextValue(graphicText[SaveManager.Instance.saveUse.qualityGraphic]);
 		sliderQuality.SetValue(SaveManager.Instance.saveUse.qualityGraphic);
+		tempQuality = SaveManager.Instance.saveUse.qualityGraphic;
 
 		//Регистрация системы событий, связанной с взаимодействием пользователя с элементами окна
 		sliderMusic.eventChangeValueSlider += ChangeMusic;

@@ -90,5 +90,9 @@ public class BonusTests : GameTest
         Assert.Contains("buttons: BackWhite, Buy50, Buy150, Buy500, BuyReward", Screen());
         Tap(TypeItem.BackWhite);
         Assert.Contains("buttons: Play_Right", Screen());
+
+        scene.gui.LoadWindow(StateWindow.WndNeedCash);
+        scene.gui.LoadWindow(StateWindow.BuyTimeBonus);
+        Assert.Contains("WndAsk_cg/WndAsk_text: Buy one time slow?", Screen());
     }
 }

@@ -90,8 +90,15 @@ public class HelperTests : GameTest
         trigger.OnDrag(new PointerEventData { position = new Vector2(112, 95) });
         Assert.True(pad.IsPressed());
         Assert.Equal(new Vector2(12, -5), pad.LookInput());
-        trigger.OnEndDrag(new PointerEventData());
-        Assert.False(pad.IsPressed());
+        StandIn.Frame();
         Assert.Equal(Vector2.zero, pad.LookInput());
+        trigger.OnEndDrag(new PointerEventData());
+        trigger.OnPointerUp(new PointerEventData());
+        Assert.False(pad.IsPressed());
+
+        // A tap: press and release with no drag.
+        trigger.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });
+        trigger.OnPointerUp(new PointerEventData());
+        Assert.False(pad.IsPressed());
     }
 }

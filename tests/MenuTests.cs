@@ -11,16 +11,21 @@ public class MenuTests : GameTest
     public void PauseStopsTheRunResumeGoesOnAndMenuLeadsToTheStartWindow()
     {
         StartRun();
+        scene.Stick(0, 1);
         Wait(0.5f);
         Tap(TypeItem.Pause);
         Assert.Equal(StateGame.Pause, State);
         float distance = scene.level.sum_distance;
+        float z = scene.player.transform.position.z;
         Wait(1);
         Assert.Equal(distance, scene.level.sum_distance);
+        Assert.Equal(z, scene.player.transform.position.z);
         Tap(TypeItem.Play_Right);
         Assert.Equal(StateGame.GameNew, State);
+        scene.Stick(0, 1);
         Wait(0.5f);
         Assert.True(scene.level.sum_distance > distance);
+        Assert.True(scene.player.transform.position.z > z);
         Tap(TypeItem.Pause);
         Tap(TypeItem.Menu);
         Assert.Equal(StateGame.StartMenu, State);
@@ -67,6 +72,8 @@ public class MenuTests : GameTest
         Boot();
         Tap(TypeItem.Options);
         Assert.Contains("sliderMusic/value: 100%", Screen());
+        Assert.True(scene.Slide("quality", 1));
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.True(scene.Slide("music", 0.5f));
         Assert.True(scene.Slide("sound", 0.256f));
         Assert.True(scene.Slide("quality", 1.6f));

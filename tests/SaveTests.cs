@@ -41,9 +41,12 @@ public class SaveTests : GameTest
     public void ASaveHoldingAnUnexpectedTypeIsRefused()
     {
         SaveManager.Instance.BinarySerialize("saveNew.dat", new List<int> { 5 });
+        var refused = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "saveNew.dat"));
         Boot();
         Assert.Equal(0, Save.countCash);
         Assert.Equal(3, Save.countBonusLifeRevert);
         Assert.Equal(StateGame.MainMenuInstance, State);
+        Restart();
+        Assert.Equal(refused, File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "saveNew.dat.bad")));
     }
 }
