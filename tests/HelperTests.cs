@@ -95,6 +95,7 @@ public class HelperTests : GameTest
         trigger.OnEndDrag(new PointerEventData());
         trigger.OnPointerUp(new PointerEventData());
         Assert.False(pad.IsPressed());
+        Assert.Equal(Vector2.zero, pad.LookInput());
 
         // A tap: press and release with no drag.
         trigger.OnPointerDown(new PointerEventData { position = new Vector2(100, 100) });
