@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour {
 	private const float VALUE_TIMER_BONUS_FORCE_MOVE = 0.3f;
 	public float SPEED_LIMIT_BONUS_FORCE_MOVE_KOEF = 9f;
 
-	private const float TIME_BONUS_SLOW_TIME = 15f;
+	private const float LEVEL_SPEED = 15f;
 
     private bool _isShowBannerAppodeal;
     private bool IsShowBannerAppodeal;
@@ -116,16 +116,16 @@ public class GameManager : MonoBehaviour {
             // Wind strength is kept between the idle level 0.3 and 1. Example: 0.5 gives peak
             // trail alpha 0.5, emission 30 + 20 * 0.5 = 40, and simulation speed 1.4. Any value
             // set to 0 by callers is clamped up to 0.3.
-            float value2 = Mathf.Clamp(value, StartValueGradientFlyEffect, 1f);
+            float strength = Mathf.Clamp(value, StartValueGradientFlyEffect, 1f);
 
             Gradient SpeedChanelGradiend = new Gradient();
             SpeedChanelGradiend.SetKeys(new GradientColorKey[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 0.15f), new GradientColorKey(Color.white, 1f) },
-                                        new GradientAlphaKey[] { new GradientAlphaKey(0f, 0f), new GradientAlphaKey(value2, 0.15f), new GradientAlphaKey(0f, 1f) });
+                                        new GradientAlphaKey[] { new GradientAlphaKey(0f, 0f), new GradientAlphaKey(strength, 0.15f), new GradientAlphaKey(0f, 1f) });
 
             trails.colorOverLifetime = SpeedChanelGradiend;
 
-            emission.rateOverTime = 30 + TIMER_SOURCE_TIME_SLOW * value2;
-            mainModule.simulationSpeed = 0.9f + value2;
+            emission.rateOverTime = 30 + TIMER_SOURCE_TIME_SLOW * strength;
+            mainModule.simulationSpeed = 0.9f + strength;
         }
     }
 
@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour {
         // events are ready.
         isCompleteInit = true;
 
-        CoroutineCheckInternet2();
+        CheckInternetConnection();
     }
 
     private void ActionOnEventBuyADSSkip()
@@ -237,7 +237,7 @@ public class GameManager : MonoBehaviour {
 
     private Sequence checkInternet;
 
-    private void CoroutineCheckInternet2()
+    private void CheckInternetConnection()
     {
         bool flag = false;
 
@@ -266,7 +266,7 @@ public class GameManager : MonoBehaviour {
         checkInternet.Kill();
         // Reachability is checked again every second, one tween after another; the previous tween
         // is killed so only one chain exists.
-        checkInternet = DOTween.Sequence().AppendInterval(1f).AppendCallback(() => { CoroutineCheckInternet2(); });
+        checkInternet = DOTween.Sequence().AppendInterval(1f).AppendCallback(() => { CheckInternetConnection(); });
     }
 
     private bool isEnableGUIbyConnection;
@@ -752,10 +752,10 @@ public class GameManager : MonoBehaviour {
 
 		DistanceBonusRevertLiffe = level.CalculateDistanceBonusRevert ();
 			
-		// A rewind shorter than TIME_BONUS_SLOW_TIME (15) is extended by 15, so a distance of 4
+		// A rewind shorter than LEVEL_SPEED (15) is extended by 15, so a distance of 4
 		// becomes 19 and the rewind stays visible.
-		if(DistanceBonusRevertLiffe < TIME_BONUS_SLOW_TIME)
-			DistanceBonusRevertLiffe +=  TIME_BONUS_SLOW_TIME;
+		if(DistanceBonusRevertLiffe < LEVEL_SPEED)
+			DistanceBonusRevertLiffe +=  LEVEL_SPEED;
 
 		isDoBonusLifeRevert = true;
 
@@ -771,8 +771,8 @@ public class GameManager : MonoBehaviour {
     {
         // Tunnel speed follows the signed velocity, so a negative velocity runs the level
         // backwards and each frame subtracts from the remaining rewind distance.
-        level.speed = TIME_BONUS_SLOW_TIME * velocityBonusRevertLife;
-        DistanceBonusRevertLiffe += TIME_BONUS_SLOW_TIME * velocityBonusRevertLife * Time.deltaTime;
+        level.speed = LEVEL_SPEED * velocityBonusRevertLife;
+        DistanceBonusRevertLiffe += LEVEL_SPEED * velocityBonusRevertLife * Time.deltaTime;
 
         // Going past -1 means the rewind overshot its target; the state jumps straight to IN_DOWN
         // so forward acceleration starts at once.
@@ -841,12 +841,12 @@ public class GameManager : MonoBehaviour {
 
         if (stateDoBonusLifeRevert == StateBonusLifeRevert.OUT_UP)
         {
-            // The flag is read as whether the value is still moving toward the target; once it
+            // isChanging tells whether the value is still moving toward the target; once it
             // turns false, velocity has reached 0 and forward acceleration begins.
-            bool flag = SQ.ToValue(accelerateINBonusRevertLife, accelerateOUTBonusRevertLife, 0f, ref velocityBonusRevertLife);
+            bool isChanging = SQ.ToValue(accelerateINBonusRevertLife, accelerateOUTBonusRevertLife, 0f, ref velocityBonusRevertLife);
             BonusLifeRevert_Move();
 
-            if (!flag)
+            if (!isChanging)
             {
                 stateDoBonusLifeRevert = StateBonusLifeRevert.IN_DOWN;
                 STATE(StateGame.DieRevertLifeStart_stepfinal);
@@ -858,11 +858,11 @@ public class GameManager : MonoBehaviour {
         {
             
 
-            bool flag = SQ.ToValue(accelerateINBonusRevertLife, accelerateOUTBonusRevertLife, 1f, ref velocityBonusRevertLife);
+            bool isChanging = SQ.ToValue(accelerateINBonusRevertLife, accelerateOUTBonusRevertLife, 1f, ref velocityBonusRevertLife);
 
             BonusLifeRevert_Move();
 
-            if (!flag)
+            if (!isChanging)
             {
                 // Order matters: EndBonusLifeRevert sets velocity and level speed back to normal
                 // before the state change to GameContinue restores the game window and input.
@@ -887,7 +887,7 @@ public class GameManager : MonoBehaviour {
         SpeedNormBonusLifeRevert = velocityBonusRevertLife;
         
         isDoBonusLifeRevert = false;
-        level.speed = TIME_BONUS_SLOW_TIME;
+        level.speed = LEVEL_SPEED;
     }
 
 
@@ -898,7 +898,7 @@ public class GameManager : MonoBehaviour {
         // Stopping distance under constant deceleration, d = v²/(2a), scaled by the tunnel speed
         // factor. Example: v = -3, a = 1 gives 0.5 * 9 * 15 = 67.5; once that reaches the
         // remaining DistanceBonusRevertLiffe the state switches to braking.
-        float distance = 0.5f / accelerateOUTBonusRevertLife * velocityBonusRevertLife * velocityBonusRevertLife * TIME_BONUS_SLOW_TIME;
+        float distance = 0.5f / accelerateOUTBonusRevertLife * velocityBonusRevertLife * velocityBonusRevertLife * LEVEL_SPEED;
 
         if(distance >= DistanceBonusRevertLiffe)
         {
@@ -969,7 +969,7 @@ public class GameManager : MonoBehaviour {
             {
                 // IN eases timeScale down to 0.5 and PROCESS holds it there; once the eased value
                 // reaches its target the state becomes PROCESS, unless time has already run out.
-                bool flag = SQ.ToValue(2f, 2f, 0.5f, ref timeScaleFloatVariable);
+                bool isChanging = SQ.ToValue(2f, 2f, 0.5f, ref timeScaleFloatVariable);
 
                 // The timer is divided by timeScale so it counts real seconds even while time is
                 // slowed. Example: at timeScale 0.5 and deltaTime 0.01 it loses 0.02, so the
@@ -983,7 +983,7 @@ public class GameManager : MonoBehaviour {
                 }
                 else
                 {
-                    if (!flag)
+                    if (!isChanging)
                         stateDoBonusTimeSlow = StateBonusTimeSlow.PROCESS;
                 }
             }
@@ -998,14 +998,14 @@ public class GameManager : MonoBehaviour {
             }
             else if (stateDoBonusTimeSlow == StateBonusTimeSlow.OUT)
             {
-                bool flag = SQ.ToValue(2f, 2f, 1f, ref timeScaleFloatVariable);
+                bool isChanging = SQ.ToValue(2f, 2f, 1f, ref timeScaleFloatVariable);
                 
 
                 // Time keeps draining while easing back to 1, so a bonus paused partway still uses
                 // time during the ramp-out.
                 timerBonusTimeSlow -= Time.deltaTime / Time.timeScale;
 
-                if (!flag)
+                if (!isChanging)
                 {
                     stateDoBonusTimeSlow = StateBonusTimeSlow.Complete2;
                 }
@@ -1117,7 +1117,7 @@ public class GameManager : MonoBehaviour {
     {
         if (stateDoBonusForceMove == StateBonusForceMove.Start)
         {
-            bool flag = SQ.ToValue(accelerateINBonusForceMove, accelerateOUTBonusForceMove, 1f, ref velocityBonusForceMove);
+            bool isChanging = SQ.ToValue(accelerateINBonusForceMove, accelerateOUTBonusForceMove, 1f, ref velocityBonusForceMove);
 
             // This counts scaled time, unlike the time-slow timer, so force-move lasts longer in
             // real time while time is slowed.
@@ -1129,7 +1129,7 @@ public class GameManager : MonoBehaviour {
             }
             else
             {
-                if (!flag)
+                if (!isChanging)
                     stateDoBonusForceMove = StateBonusForceMove.Continue;
             }
 
