@@ -713,7 +713,7 @@ public class GUIManager : MonoBehaviour {
         // Each call restarts the 0.5 s wait. A hit every 0.3 s keeps one counter open for as long
         // as the hits go on.
         seqStoreMoney = DOTween.Sequence();
-        seqStoreMoney.AppendInterval(0.5f).AppendCallback(delegate
+        seqStoreMoney.AppendInterval(TIMER_TAKE_MONEY).AppendCallback(delegate
         {
             TakeMoney();
             // The flag is cleared after TakeMoney has picked up the last list entry, so the next

@@ -124,7 +124,7 @@ public class GameManager : MonoBehaviour {
 
             trails.colorOverLifetime = SpeedChanelGradiend;
 
-            emission.rateOverTime = 30 + TIMER_SOURCE_TIME_SLOW * strength;
+            emission.rateOverTime = 30 + 20 * strength;
             mainModule.simulationSpeed = 0.9f + strength;
         }
     }
@@ -2146,9 +2146,8 @@ public class GameManager : MonoBehaviour {
 
             UpdateCash(-PRICE_BONUS_FORCEMOVE);
 
-			// Buying adds PRICE_BONUS_FORCEMOVE charges (10), unlike the other bonuses, which add
-			// 1.
-			UpdateCounterBonusForceMove(PRICE_BONUS_FORCEMOVE);
+			// Buying adds 10 charges, unlike the other bonuses, which add 1.
+			UpdateCounterBonusForceMove(10);
 			ClosePopup ();
 		}
 		else
