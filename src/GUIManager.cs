@@ -309,8 +309,8 @@ public class GUIManager : MonoBehaviour {
 
 
             //получаем ссылку на компонет и передаем ему состояние текста
-            TextPopup tmp = goStatePopup.GetComponent<TextPopup>();
-            tmp.Set(statePopup);
+            TextPopup textPopup = goStatePopup.GetComponent<TextPopup>();
+            textPopup.Set(statePopup);
 
             //убиваем старую анимацию, запускаем новую, проигрываем и ставим на колбэк, уничтожения созданного 
             //всплывающего текста и переход к следующему тексту
@@ -319,7 +319,7 @@ public class GUIManager : MonoBehaviour {
             seqStatePopup.Append(goStatePopup.transform.DOLocalMoveY(OFFSET_TARGET_POSITION_FOR_TEXT_POPUP, 0.6f).SetEase(Ease.Linear));
             // Fade in 0.6 s, hold 1.5 s, then fade out 0.4 s, all starting at time 0 alongside the
             // 0.6 s rise. The whole sequence lasts 2.5 s before the callback runs.
-            seqStatePopup.Insert(0f, DOTween.Sequence().Append(DOTween.Sequence().Append(tmp.cg.DOFade(1f, 0.6f).SetEase(Ease.Linear)).AppendInterval(timeAction).Append(tmp.cg.DOFade(0f, 0.4f).SetEase(Ease.Linear))));
+            seqStatePopup.Insert(0f, DOTween.Sequence().Append(DOTween.Sequence().Append(textPopup.cg.DOFade(1f, 0.6f).SetEase(Ease.Linear)).AppendInterval(timeAction).Append(textPopup.cg.DOFade(0f, 0.4f).SetEase(Ease.Linear))));
             // The object is destroyed and the flag cleared only at the end, so the next popup
             // waits the full 2.5 s.
             seqStatePopup.AppendCallback(() =>
