@@ -239,16 +239,9 @@ public class GameManager : MonoBehaviour {
 
     private void CheckInternetConnection()
     {
-        bool flag = false;
-
         // Only Wi-Fi/LAN or mobile data counts as connected; the GUI is enabled or disabled when
         // this changes.
-        if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
-        {
-            flag = true;
-        }
-
-        if (flag) // CLIENT HAVE INTERNET CONNECTION *_WIFI_G3_G4_*
+        if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork) // CLIENT HAVE INTERNET CONNECTION *_WIFI_G3_G4_*
         {
             if (Connections == false)
             {
@@ -588,16 +581,9 @@ public class GameManager : MonoBehaviour {
 
     private bool CheckNameRootObstacle(GameObject go)
     {
-        bool flag = false;
-
-        if (go != null)
-        {
-            // An obstacle's root object is found by "[mode_" in its name; the search walks up the
-            // parents, and if none match it returns null and the death is logged as unknown.
-            flag = go.name.Contains("[mode_");
-        }
-
-        return flag;
+        // An obstacle's root object is found by "[mode_" in its name; the search walks up the
+        // parents, and if none match it returns null and the death is logged as unknown.
+        return go != null && go.name.Contains("[mode_");
     }
 
     private GameObject SearchRootObstacle(GameObject go)
@@ -893,19 +879,12 @@ public class GameManager : MonoBehaviour {
 
     bool isCheckDistance()
     {
-        bool flag = false;
-
         // Stopping distance under constant deceleration, d = v²/(2a), scaled by the tunnel speed
         // factor. Example: v = -3, a = 1 gives 0.5 * 9 * 15 = 67.5; once that reaches the
         // remaining DistanceBonusRevertLiffe the state switches to braking.
         float distance = 0.5f / accelerateOUTBonusRevertLife * velocityBonusRevertLife * velocityBonusRevertLife * LEVEL_SPEED;
 
-        if(distance >= DistanceBonusRevertLiffe)
-        {
-            flag = true;
-        }
-
-        return flag;
+        return distance >= DistanceBonusRevertLiffe;
     }
 
     #endregion
@@ -1150,7 +1129,7 @@ public class GameManager : MonoBehaviour {
         {
             // The eased value is not used; the Stop state ends the bonus and zeroes the velocity
             // in the same frame.
-            bool flag = SQ.ToValue(accelerateINBonusForceMove, accelerateOUTBonusForceMove, 0f, ref velocityBonusForceMove);
+            SQ.ToValue(accelerateINBonusForceMove, accelerateOUTBonusForceMove, 0f, ref velocityBonusForceMove);
 
             EndBonusForceMove();
         }

@@ -81,16 +81,13 @@ public class LookPad : MonoBehaviour {
        new EventTrigger.Entry { callback = pointerUpEvent, eventID = EventTriggerType.PointerUp });
   }
   public Vector2 LookInput() {
-    Vector2 touch = Vector2.zero;
-
     // Multiplying by frame time turns the stored speed back into a per-frame offset: 600 at 0.02 s
     // gives 12 pixels. Each drag is given once, so a finger held still gives no movement.
-    touch = this.touchInput * Time.deltaTime;
+    Vector2 touch = this.touchInput * Time.deltaTime;
     this.touchInput = Vector2.zero;
     return touch;
   }
   public bool IsPressed() {
-    bool isPressed = this.isPressed;
-    return isPressed;
+    return this.isPressed;
   }
 }

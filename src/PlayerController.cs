@@ -405,11 +405,9 @@ public class PlayerController : MonoBehaviour
     }
     float GetYawVelocity()
     {
-        float velocityYaw = 0;
         SQ.ToValue(data.VALUE_ACCELERATE_YAW_IN, data.VALUE_ACCELERATE_YAW_OUT, inputX, ref data.velocity_yaw_norm);
         // Yaw runs at half rate while input is mostly forward.
-        velocityYaw = data.velocity_yaw_norm * (IsArea() ? 0.5f : 1f) * data.AMPLITUDE_VELOCITY_YAW;
-        return velocityYaw;
+        return data.velocity_yaw_norm * (IsArea() ? 0.5f : 1f) * data.AMPLITUDE_VELOCITY_YAW;
     }
     private void ChangeAnimationAndSoundFly()
     {
@@ -458,12 +456,10 @@ public class PlayerController : MonoBehaviour
     {
         float inputX_abs = Mathf.Abs(inputX);
         float inputZ_abs = Mathf.Abs(inputZ);
-        bool isArea = false;
-        float relationXZ;
-        isArea = !SQ.isAreaEps(inputZ_abs, 0);
+        bool isArea = !SQ.isAreaEps(inputZ_abs, 0);
         // The Z check comes first, so the ratio is never taken with Z near zero; e.g. X 0.3 and Z
         // 0.6 give 0.5, which is then compared to the limit.
-        return isArea && (relationXZ = inputX_abs / inputZ_abs) < data.KOEF_AREA_INPUT_XZ_ADD;
+        return isArea && inputX_abs / inputZ_abs < data.KOEF_AREA_INPUT_XZ_ADD;
     }
     bool IsBackArea()
     {

@@ -72,9 +72,7 @@ public class SaveManager : Singleton<SaveManager>, IGameSave
     {
         if (saveNew.dic.ContainsKey(key))
         {
-            int temp = 0;
-            Int32.TryParse(saveNew.dic[key], NumberStyles.Any, new CultureInfo("en-US"), out temp);
-            value = temp;
+            Int32.TryParse(saveNew.dic[key], NumberStyles.Any, new CultureInfo("en-US"), out value);
         }
     }
 
@@ -82,9 +80,7 @@ public class SaveManager : Singleton<SaveManager>, IGameSave
     {
         if (saveNew.dic.ContainsKey(key))
         {
-            float temp = 0;
-            float.TryParse(saveNew.dic[key], NumberStyles.Any, new CultureInfo("en-US"), out temp);
-            value = temp;
+            float.TryParse(saveNew.dic[key], NumberStyles.Any, new CultureInfo("en-US"), out value);
         }
     }
 
